@@ -109,29 +109,4 @@ namespace TalleNor.Net {
         }
 
     }
-
-    /// <summary>
-    /// Control characters used to frame and split protocol messages.
-    /// </summary>
-    public class cConsts {
-
-        ///<summary> Start of Text character </summary>
-        public const char STX = (char)0x02;
-
-        ///<summary> End of Text character </summary>
-        public const char ETX = (char)0x03;
-
-        ///<summary> Acknowledgement character </summary>
-        public const char ACK = (char)0x06;
-
-        ///<summary> Field separator character </summary>
-        public const char ISI_SEPARATOR = (char)0x7C;
-
-        /// <summary>
-        /// The private constructor keeps this class constants-only.
-        /// </summary>
-        private cConsts() { }
-
-
-    }
 }

@@ -22,6 +22,10 @@ namespace TalleNor.Net
         /// </summary>
         public const char VELVOVO_SEPARATOR = '|';
         /// <summary>
+        /// Field separator character
+        /// </summary>
+        public const char ISI_SEPARATOR = (char)0x7C;
+        /// <summary>
         /// Private constructor so the class only serves as a holder of constants and is never
         /// instantiated.
         /// </summary>
