@@ -30,7 +30,7 @@ namespace CtiCommon
             return debut + msg.Length.ToString("000") + msg;
         }
 
-        public static string GetMessageCommand(MethodsToCtiServer opcode, string[] parameters)
+        public static string GetMessageCommand(MethodsToCtiServer opcode, params string[] parameters)
         {
             string debut = Convert.ToChar(02).ToString() + "1";
             /*Le premier caractere de debut "02" represente le caractere de controle start of text : 02*/

@@ -440,7 +440,7 @@ namespace CtiServerConnector
         {
             if (serverLink != null)
             {
-                serverLink.Send(MethodsTools.GetMessageCommand(MethodsToCtiServer.AgentState, ((int)cmdState).ToString()));
+                serverLink.Send(MethodsTools.GetMessageCommand(MethodsToCtiServer.ChangeAgentState, ((int)cmdState).ToString()));
                 return true;
             }
             else
