@@ -25,6 +25,7 @@ namespace TalleNor.Net
         private Thread _encodedReadThread;
         private StreamWriter _clientwriter;
         private Encoding _enc;
+        private int _nStopCalls;
 
 
         /// <summary>
@@ -110,11 +111,13 @@ namespace TalleNor.Net
         }
 
         /// <summary>
-        /// Can run more than once, from a read error, end of stream or Send, and each time it
-        /// raises ClientClosed again.
+        /// Can run more than once, from a read error, end of stream, Send or a ClientClosed
+        /// handler; only the first call closes the link and raises ClientClosed.
         /// </summary>
         public void Stop()
         {
+            if (Interlocked.Increment(ref _nStopCalls) > 1)
+                return;
             if (_client != null)
             {
                 _client.Close();
