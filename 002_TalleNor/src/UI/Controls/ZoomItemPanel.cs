@@ -35,14 +35,14 @@ namespace TalleNor.UI.Controls
         public double ChildAngle
         {
             get { return (double)GetValue(ChildAngleProperty); }
-            // Only this setter rotates existing children and updates _bMoreVertical. The
-            // registered callback leaves them unchanged, so values from bindings or styles do not
-            // reach them.
-            set { SetValue(ChildAngleProperty, value); ChildAngleChanged(value); }
+            // The registered callback rotates existing children and updates _bMoreVertical, so
+            // values from the setter, bindings or styles all reach them.
+            set { SetValue(ChildAngleProperty, value); }
         }
         private static void ChildAngleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-
+            var target = (ZoomItemPanel)d;
+            target.ChildAngleChanged((double)e.NewValue);
         }
 
         public static readonly DependencyProperty SmallHeightProperty =

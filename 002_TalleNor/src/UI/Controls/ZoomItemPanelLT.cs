@@ -69,8 +69,8 @@ namespace TalleNor.UI.Controls
         #region ChildAngle
 
         /// <summary>
-        /// The CLR setter also pushes the new angle to the children's RotateTransforms through
-        /// ChildAngleChanged(double).
+        /// The registered callback pushes the new angle to the children's RotateTransforms through
+        /// ChildAngleChanged(double), whether it comes from this setter, a binding or a style.
         /// </summary>
         public double ChildAngle
         {
@@ -78,7 +78,6 @@ namespace TalleNor.UI.Controls
             set
             {
                 SetValue(ChildAngleProperty, value);
-                ChildAngleChanged(value);
             }
         }
 
@@ -90,6 +89,7 @@ namespace TalleNor.UI.Controls
 
         private static void ChildAngleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         { 
+            ((ZoomItemPanelLT)d).ChildAngleChanged((double)e.NewValue);
         }
 
         #endregion | ChildAngle |

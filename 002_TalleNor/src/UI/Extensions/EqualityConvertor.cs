@@ -16,8 +16,8 @@ namespace TalleNor.UI.Extensions
                 throw new ArgumentException("EqualityConvertor expects 2 values to be passed", "values");
 
             // The type of the first value chooses the comparison, so CompareTo throws if the
-            // second value is of a different type, and the catch-all branch compares references,
-            // so boxed ints or equal strings from separate instances come out unequal.
+            // second value is of a different type; any other values are compared with Equals, so
+            // boxed ints or equal strings from separate instances come out equal.
             if (values[0] is Enum)
                 equality = ((Enum)values[0]).CompareTo(values[1]) == 0;
             else if (values[0] is double)
@@ -25,7 +25,7 @@ namespace TalleNor.UI.Extensions
             else if (values[0] is bool)
                 equality = ((bool)values[0]).CompareTo(values[1]) == 0;
             else
-                equality = values[0] == values[1];
+                equality = object.Equals(values[0], values[1]);
 
             return equality;
         }
