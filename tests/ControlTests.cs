@@ -42,8 +42,6 @@ namespace Tests
             Send(MethodsTools.GetMessageCommand(opcode, fields));
         }
 
-        public void CloseClient() { _client.Close(); }
-
         public void Dispose()
         {
             if (_client != null) _client.Close();

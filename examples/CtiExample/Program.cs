@@ -16,7 +16,7 @@ namespace CtiExample
         private const string cAgent = "1001";
         private static readonly ManualResetEvent _linkClosed = new ManualResetEvent(false);
 
-        static int Main()
+        static void Main()
         {
             // Encoding.Default, as Control's own link, so the reader drops the byte-order mark
             // that a UTF-8 default writes first.
@@ -43,10 +43,9 @@ namespace CtiExample
             };
             agent.Connect("localhost", Default.PCB_TO_CTI_PORT, cAgent);
 
-            bool bEnded = _linkClosed.WaitOne(10000);
+            _linkClosed.WaitOne();
             server.Stop();
-            Console.WriteLine(bEnded ? "server: agent gone" : "server: no end of connection in time");
-            return bEnded ? 0 : 1;
+            Console.WriteLine("server: agent gone");
         }
 
         private static void ServerRead(SimpleTCPClient link, string frame)

@@ -60,8 +60,6 @@ namespace TalleNor.Misc.WIN32
         {
             SECURITY_ATTRIBUTES sa = new SECURITY_ATTRIBUTES();
             sa.nLength = Marshal.SizeOf(typeof(SECURITY_ATTRIBUTES));
-            sa.lpSecurityDescriptor = IntPtr.Zero;
-            sa.bInheritHandle = 0;
             return sa;
         }
     }
