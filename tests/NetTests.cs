@@ -93,5 +93,30 @@ namespace Tests
                 server.Stop();
             }
         }
+
+        [Fact]
+        public void SendingToAServerThatHasGoneStopsTheClient()
+        {
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            try
+            {
+                SimpleTCPClient client = new SimpleTCPClient("localhost", ((IPEndPoint)server.LocalEndpoint).Port, Encoding.ASCII);
+                int closed = 0;
+                client.ClientClosed += (sender, e) => Interlocked.Increment(ref closed);
+                server.AcceptTcpClient().Close();
+
+                for (int i = 0; i < 20 && closed == 0; i++)
+                {
+                    client.Send("line");
+                    Thread.Sleep(100);
+                }
+                Assert.Equal(1, closed);
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
     }
 }

@@ -105,6 +105,10 @@ namespace TalleNor.Net
                 return false;
             }
 
+            // The stream is opened asynchronous to match the FILE_FLAG_OVERLAPPED handle; Read and
+            // SendMessage use this same stream, so it exists before connected is set.
+            stream = new FileStream(handle, FileAccess.ReadWrite, BUFFER_SIZE, true);
+
             // Connected to pipe so set client state to connected
             // and start read thread.
             this.connected = true;
@@ -148,11 +152,17 @@ namespace TalleNor.Net
             FileStream stream = new FileStream(handle, FileAccess.Write);
             ASCIIEncoding encoding = new ASCIIEncoding();
             byte[] messageBuffer = encoding.GetBytes(message);
-            stream.Write(messageBuffer, 0, messageBuffer.Length);
-            stream.Flush();
-            stream.Close();
+            try
+            {
+                stream.Write(messageBuffer, 0, messageBuffer.Length);
+                stream.Flush();
+            }
+            finally
+            {
+                stream.Close();
 
-            handle.Close();
+                handle.Close();
+            }
 
             return true;
         }
@@ -163,10 +173,6 @@ namespace TalleNor.Net
         // callback method indicating the read thread is closed.
         public void Read()
         {
-            // The stream is opened asynchronous to match the FILE_FLAG_OVERLAPPED handle;
-            // SendMessage writes through this same stream.
-            stream = new FileStream(handle, FileAccess.ReadWrite, BUFFER_SIZE, true);
-
             byte[] readBuffer = new byte[BUFFER_SIZE];
             ASCIIEncoding encoding = new ASCIIEncoding();
 

@@ -22,6 +22,7 @@ namespace TalleNor.Net {
 		private const uint FILE_FLAG_FIRST_PIPE_INSTANCE = 0x00080000;
 		private const uint FILE_FLAG_WRITE_THROUGH = 0x80000000;
 		private const uint FILE_FLAG_OVERLAPPED = 0x40000000;
+		private const int ERROR_PIPE_CONNECTED = 535;
 
 		private Thread listenThread;
 		private bool running;
@@ -103,15 +104,19 @@ namespace TalleNor.Net {
 				if (clientHandle.IsInvalid)
 					return;
 
-				// Wait for a client to connect
+				// Wait for a client to connect. A client that opened the pipe before this call
+				// makes it return 0 with ERROR_PIPE_CONNECTED, and is connected all the same.
 				int success = ConnectNamedPipe(clientHandle, IntPtr.Zero);
 
 				// Could not connect client - server probably not running.
-				if (success == 0)
+				if (success == 0 && Marshal.GetLastWin32Error() != ERROR_PIPE_CONNECTED)
 					return;
-				// Add the client to the list of clients and start it up.
+				// Add the client to the list of clients and start it up. Its stream exists before
+				// it is listed, so SendMessage and Stop can use it at once; isAsync true matches
+				// the FILE_FLAG_OVERLAPPED the handle was created with.
 				IncomingClient newClient = new IncomingClient();
 				newClient.handle = clientHandle;
+				newClient.stream = new FileStream(clientHandle, FileAccess.ReadWrite, BUFFER_SIZE, true);
 				lock (clients)
 					clients.Add(newClient);
 				Thread readThread = new Thread(Read);
@@ -126,8 +131,6 @@ namespace TalleNor.Net {
 
 		private void Read(object incomingClient) {
 			IncomingClient client = (IncomingClient)incomingClient;
-			// isAsync true matches the FILE_FLAG_OVERLAPPED the handle was created with.
-			client.stream = new FileStream(client.handle, FileAccess.ReadWrite, BUFFER_SIZE, true);
 			byte[] readBuffer = new byte[BUFFER_SIZE];
 			// Text is decoded as ASCII, so non-ASCII bytes come through as '?'.
 			ASCIIEncoding encoder = new ASCIIEncoding();
@@ -166,9 +169,14 @@ namespace TalleNor.Net {
 				ASCIIEncoding encoder = new ASCIIEncoding();
 				byte[] messageBuffer = encoder.GetBytes(message);
 
+				// A client that has gone but is not yet removed by its reader is skipped.
 				foreach (IncomingClient c in clients) {
-					c.stream.Write(messageBuffer, 0, messageBuffer.Length);
-					c.stream.Flush();
+					try {
+						c.stream.Write(messageBuffer, 0, messageBuffer.Length);
+						c.stream.Flush();
+					}
+					catch (IOException) { }
+					catch (ObjectDisposedException) { }
 				}
 			}
 		}

@@ -95,7 +95,8 @@ namespace TalleNor.Net {
             }
             catch (SocketException) {
                 // if stop() is called on a TcpListener when it has no pending connections, accept throws a socketexception.
-                l.BeginAcceptTcpClient(new AsyncCallback(AcceptClient), l);
+                if (_bRunning)
+                    l.BeginAcceptTcpClient(new AsyncCallback(AcceptClient), l);
             }
             catch (Exception ex) {
                 throw ex;

@@ -45,6 +45,7 @@ namespace TalleNor.Net
                 // Lets the caller handle this. 
                 // I didn't think it with will be a good idea to
                 // force the caller to implement an event handle just to catch the exception.
+                _client.Close();
                 throw e;         
             }
         }
@@ -68,6 +69,7 @@ namespace TalleNor.Net
                 // Lets the caller handle this. 
                 // I didn't think it with will be a good idea to
                 // force the caller to implement an event handle just to catch the exception.
+                _client.Close();
                 throw e;         
             }
         }
@@ -232,6 +234,10 @@ namespace TalleNor.Net
                         Stop();
                     }
                     catch (SocketException)
+                    {
+                        Stop();
+                    }
+                    catch (IOException)
                     {
                         Stop();
                     }

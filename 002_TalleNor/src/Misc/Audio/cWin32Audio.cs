@@ -63,10 +63,10 @@ namespace TalleNor.Misc.Audio
         }
 
 
-        [DllImport("winmm.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("winmm.dll", SetLastError = true)]
         private static extern int waveOutGetVolume(int hDev, ref int Vol);
 
-        [DllImport("winmm.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("winmm.dll", SetLastError = true)]
         private static extern int waveInGetVolume(int hDev, ref int Vol);
 
         [DllImport("winmm.dll", SetLastError = true)]
