@@ -82,20 +82,21 @@ namespace TalleNor.UI.Animations
         }
 
         /// <summary>
-        /// Duration must hold a TimeSpan, because Automatic or Forever make Duration.TimeSpan
-        /// throw. For example, From 2, To 1, 500 ms with SineEaseOut gives 2 − sin 45° ≈ 1.29 at
-        /// 250 ms.
+        /// A Duration without a TimeSpan, such as Automatic, uses the clock's natural duration of
+        /// one second. For example, From 2, To 1, 500 ms with SineEaseOut gives 2 − sin 45° ≈ 1.29
+        /// at 250 ms.
         /// </summary>
         protected override double GetCurrentValueCore(double defaultOriginValue, double defaultDestinationValue, AnimationClock animationClock)
         {
             if (_equation == null)
             {
-                EasingEquation = new ElasticEaseOut();
+                _equation = new ElasticEaseOut();
             }
 
             double from = (double.IsNaN(From) ? defaultOriginValue : From);
             double to = (double.IsNaN(To) ? defaultDestinationValue : To);
-            return _equation.GetCurrentValue((double)animationClock.CurrentTime.Value.TotalSeconds, from, to - from, Duration.TimeSpan.TotalSeconds);
+            Duration duration = Duration.HasTimeSpan ? Duration : animationClock.NaturalDuration;
+            return _equation.GetCurrentValue((double)animationClock.CurrentTime.Value.TotalSeconds, from, to - from, duration.TimeSpan.TotalSeconds);
         }
 
         /// <summary>

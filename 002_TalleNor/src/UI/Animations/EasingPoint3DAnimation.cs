@@ -101,25 +101,27 @@ namespace TalleNor.UI.Animations
             Point3D vFrom = From == null ? defaultOriginValue : (Point3D)From;
             Point3D vTo = To == null ? defaultDestinationValue : (Point3D)To;
 
-            // Time and duration are both in seconds. The change passed in is vTo - vFrom. Duration
-            // must hold a TimeSpan and the clock must have a current time, or reading them throws.
+            // Time and duration are both in seconds. The change passed in is vTo - vFrom. A Duration
+            // without a TimeSpan, such as Automatic, uses the clock's natural duration of one
+            // second. The clock must have a current time, or reading it throws.
+            Duration duration = this.Duration.HasTimeSpan ? this.Duration : animationClock.NaturalDuration;
             double vx = _equation.GetCurrentValue(
                     animationClock.CurrentTime.Value.TotalSeconds,
                     vFrom.X,
                     vTo.X - vFrom.X,
-                    this.Duration.TimeSpan.TotalSeconds);
+                    duration.TimeSpan.TotalSeconds);
 
             double vy = _equation.GetCurrentValue(
                     animationClock.CurrentTime.Value.TotalSeconds,
                     vFrom.Y,
                     vTo.Y - vFrom.Y,
-                    this.Duration.TimeSpan.TotalSeconds);
+                    duration.TimeSpan.TotalSeconds);
 
             double vz = _equation.GetCurrentValue(
                     animationClock.CurrentTime.Value.TotalSeconds,
                     vFrom.Z,
                     vTo.Z - vFrom.Z,
-                    this.Duration.TimeSpan.TotalSeconds);
+                    duration.TimeSpan.TotalSeconds);
 
 
             Point3D v = new Point3D(vx, vy, vz);

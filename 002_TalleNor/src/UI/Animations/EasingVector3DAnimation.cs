@@ -102,24 +102,26 @@ namespace TalleNor.UI.Animations
             Vector3D vTo = To == null ? defaultDestinationValue : (Vector3D)To;
 
             // Both arguments are in seconds, and the third argument is the change vTo - vFrom.
-            // Duration must hold a TimeSpan and the clock a current time, or these reads throw.
+            // A Duration without a TimeSpan, such as Automatic, uses the clock's natural duration of
+            // one second. The clock must have a current time, or reading it throws.
+            Duration duration = this.Duration.HasTimeSpan ? this.Duration : animationClock.NaturalDuration;
             double vx = _equation.GetCurrentValue(
                     animationClock.CurrentTime.Value.TotalSeconds,
                     vFrom.X,
                     vTo.X - vFrom.X,
-                    this.Duration.TimeSpan.TotalSeconds);
+                    duration.TimeSpan.TotalSeconds);
 
             double vy = _equation.GetCurrentValue(
                     animationClock.CurrentTime.Value.TotalSeconds,
                     vFrom.Y,
                     vTo.Y - vFrom.Y,
-                    this.Duration.TimeSpan.TotalSeconds);
+                    duration.TimeSpan.TotalSeconds);
 
             double vz = _equation.GetCurrentValue(
                     animationClock.CurrentTime.Value.TotalSeconds,
                     vFrom.Z,
                     vTo.Z - vFrom.Z,
-                    this.Duration.TimeSpan.TotalSeconds);
+                    duration.TimeSpan.TotalSeconds);
 
 
             Vector3D v = new Vector3D(vx, vy, vz);

@@ -161,9 +161,13 @@ namespace TalleNor.UI.Controls
         }
 
         /// <summary>
-        /// Jumps straight back to the front without animating.
+        /// Jumps straight back to the front without animating. A flip's held value would outrank
+        /// the local values, so its animation is removed first.
         /// </summary>
         public void Restore() {
+            BeginAnimation(RotationXProperty, null);
+            BeginAnimation(RotationYProperty, null);
+            BeginAnimation(RotationZProperty, null);
             RotationX = RotationY = RotationZ = 0.0;
         }
     }

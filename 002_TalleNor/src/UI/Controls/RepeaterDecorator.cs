@@ -15,7 +15,8 @@ namespace TalleNor.UI.Controls
             set
             {
                 _rows = value;
-                // Only redraw is requested, yet the desired size also depends on Rows and Columns.
+                // The desired size and the child's cell depend on Rows and Columns too.
+                InvalidateMeasure();
                 InvalidateVisual();
             }
         }
@@ -26,6 +27,7 @@ namespace TalleNor.UI.Controls
             set
             {
                 _cols = value;
+                InvalidateMeasure();
                 InvalidateVisual();
             }
         }

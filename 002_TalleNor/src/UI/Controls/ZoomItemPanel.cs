@@ -51,16 +51,15 @@ namespace TalleNor.UI.Controls
         public double SmallHeight
         {
             get { return (double)GetValue(SmallHeightProperty); }
-            // SetValue triggers SetSizes through the callback when the value changes. SetChildren
-            // then rebuilds every storyboard so the shrink targets the new size, which the
-            // callback alone does not do.
-            set { SetValue(SmallHeightProperty, value); _sh = value; SetChildren(); }
+            // The callback rebuilds every child and storyboard through SetChildren, so the shrink
+            // targets the new size whether it comes from this setter, a binding or a style.
+            set { SetValue(SmallHeightProperty, value); }
         }
         private static void SmallHeightChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var target = (ZoomItemPanel)d;
             target._sh = (double)e.NewValue;
-			target.SetSizes();
+			target.SetChildren();
         }
 
         public static readonly DependencyProperty SmallWidthProperty =
@@ -69,13 +68,13 @@ namespace TalleNor.UI.Controls
         public double SmallWidth
         {
             get { return (double)GetValue(SmallWidthProperty); }
-			set { SetValue(SmallWidthProperty, value); _sw = value; SetChildren(); }
+			set { SetValue(SmallWidthProperty, value); }
         }
         private static void SmallWidthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var target = (ZoomItemPanel)d;
             target._sw = (double)e.NewValue;
-			target.SetSizes();
+			target.SetChildren();
         }
 
         public static readonly DependencyProperty LargeHeightProperty =
@@ -203,8 +202,8 @@ namespace TalleNor.UI.Controls
         }
 
         /// <summary>
-        /// Every animation in a storyboard gets the child's ActualHeight as From. The storyboard
-        /// then runs over 500 ms to the sizes captured in SetChildren.
+        /// Each animation in a storyboard gets the child's current size on its own axis as From. The
+        /// storyboard then runs over 500 ms to the sizes captured in SetChildren.
         /// </summary>
         public void Reset()
         {
@@ -212,7 +211,8 @@ namespace TalleNor.UI.Controls
 			{
 				foreach (EasingDoubleAnimation eda in fesb.Storyboard.Children)
 				{
-					eda.From = fesb.FrameworkElement.ActualHeight;
+					eda.From = Storyboard.GetTargetProperty(eda).PathParameters[0] == WidthProperty
+						? fesb.FrameworkElement.ActualWidth : fesb.FrameworkElement.ActualHeight;
 				}
 				fesb.Storyboard.Begin();
 				fesb.Began = true;
@@ -228,8 +228,8 @@ namespace TalleNor.UI.Controls
             var dif_Mag = (dif_p.X - p.X);
             var dif_Ort = (dif_p.Y - p.Y);
 
-            // Horizontal panels and top- or bottom-aligned children compare X; the rest compare Y.
-            if (Orientation == Orientation.Horizontal || ChildAlignment == Dock.Bottom || ChildAlignment == Dock.Top)
+            // Horizontal panels compare X; vertical ones compare Y, the axis the pointer moves along.
+            if (Orientation == Orientation.Horizontal)
             {
                 if (dif_Mag > -SPEEDUP_MIN_MOVE && dif_Mag < SPEEDUP_MIN_MOVE)
                     return;
@@ -252,10 +252,11 @@ namespace TalleNor.UI.Controls
                     var mousePos = e.GetPosition(fe);
                     double distanceFromCenter = 0;
                     // For a child turned toward vertical, the distance is read on the other axis.
+                    // Positions on the Y axis are measured from half the height.
                     if (_bMoreVertical)
-                        distanceFromCenter = (Orientation == Orientation.Horizontal ? mousePos.Y : mousePos.X) - parentCenter;
+                        distanceFromCenter = (Orientation == Orientation.Horizontal ? mousePos.Y - fe.ActualHeight / 2.0d : mousePos.X - parentCenter);
                     else
-                        distanceFromCenter = (Orientation == Orientation.Horizontal ? mousePos.X : mousePos.Y) - parentCenter;
+                        distanceFromCenter = (Orientation == Orientation.Horizontal ? mousePos.X - parentCenter : mousePos.Y - fe.ActualHeight / 2.0d);
 
                     // The distance is divided by the radius and used as degrees, clamped to 90.
                     // Beyond 90 × SensitivityRadius pixels from centre the child stays at rest.

@@ -59,46 +59,44 @@ namespace TalleNor.UI.Controls
 			= DependencyProperty.Register("Orientation"
 			, typeof(Orientation)
 			, typeof(ZoomItemPanel2)
-			, new UIPropertyMetadata(Orientation.Horizontal)
+			, new UIPropertyMetadata(Orientation.Horizontal, OrientationOrEdgeChanged)
 			);
 
 		public Orientation Orientation
 		{
 			get { return (Orientation)GetValue(OrientationProperty); }
-			set
+			set { SetValue(OrientationProperty, value); }
+		}
+
+		/// <summary>
+		/// Runs for a change from the setter, a binding, a style or a trigger. Clearing the
+		/// transforms makes ArrangeOverride rebuild them with an origin for the new axis. It only
+		/// builds a group when RenderTransform is not already a TransformGroup.
+		/// </summary>
+		private static void OrientationOrEdgeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			ZoomItemPanel2 panel = (ZoomItemPanel2)d;
+			foreach (UIElement child in panel.Children)
 			{
-				SetValue(OrientationProperty, value);
-				// Clearing the transforms makes ArrangeOverride rebuild them with an origin for
-				// the new axis. It only builds a group when RenderTransform is not already a
-				// TransformGroup.
-				foreach (UIElement child in Children)
-				{
-					child.RenderTransform = null;
-				}
-				InvalidateArrange();
+				child.RenderTransform = null;
 			}
+			panel.InvalidateArrange();
 		}
 
 		public static readonly DependencyProperty TopOrLeftProperty
 			= DependencyProperty.Register("TopOrLeft"
 			, typeof(bool)
 			, typeof(ZoomItemPanel2)
-			, new UIPropertyMetadata(true)
+			, new UIPropertyMetadata(true, OrientationOrEdgeChanged)
 			);
 
+		/// <summary>
+		/// A change gets the same rebuild as Orientation, so the origin moves to the other edge.
+		/// </summary>
 		public bool TopOrLeft
 		{
 			get { return (bool)GetValue(TopOrLeftProperty); }
-			set
-			{
-				SetValue(TopOrLeftProperty, value);
-				// Same rebuild as for Orientation, so the origin moves to the other edge.
-				foreach (UIElement child in Children)
-				{
-					child.RenderTransform = null;
-				}
-				InvalidateArrange();
-			}
+			set { SetValue(TopOrLeftProperty, value); }
 		}
 
 		/// <summary>
@@ -289,7 +287,7 @@ namespace TalleNor.UI.Controls
 			if (current != null)
 				prevScale += currentZoom-1;
 			if (prev == null)
-				prevScale += mouseOffsetS * (currentZoom-1);
+				prevScale += next == null ? 0 : mouseOffsetS * (currentZoom-1);
 			else if (next == null)
 				prevScale += (currentZoom-1) * (1 - mouseOffsetS);
 			else
@@ -369,13 +367,14 @@ namespace TalleNor.UI.Controls
 					sc = currentSc;
 				else if (child == next)
 					sc = nextSc;
-				// Gives every child the same base slot whatever its natural size.
+				// Gives every child the same base slot whatever its natural size. A child of zero
+				// length, such as a collapsed one, keeps its scale.
 				if (ScaleToFit)
 				{
 					if (horiz)
-						sc *= avgWidth / child.DesiredSize.Width;
+						sc *= child.DesiredSize.Width > 0 ? avgWidth / child.DesiredSize.Width : 1;
 					else
-						sc *= avgHeight / child.DesiredSize.Height;
+						sc *= child.DesiredSize.Height > 0 ? avgHeight / child.DesiredSize.Height : 1;
 				}
 				else
 				{

@@ -302,12 +302,11 @@ namespace TalleNor.UI.Controls
 
             Point pt = e.GetPosition(this);
 
-            // Moves of under 3 pixels along the measured axis are ignored. dif_p is not updated in
-            // that case, so small steps add up until they reach 3. With the default ChildAlignment
-            // of Top, the X test applies even to a vertical stack.
+            // Moves of under 3 pixels along the stack's axis are ignored. dif_p is not updated in
+            // that case, so small steps add up until they reach 3.
             double tmpX = dif_p.X - pt.X;
             double tmpY = dif_p.Y - pt.Y;
-            if (Orientation == Orientation.Horizontal || ChildAlignment == Dock.Bottom || ChildAlignment == Dock.Top)
+            if (Orientation == Orientation.Horizontal)
             {
                 if (tmpX > -3.0 && tmpX < 3.0) return;
             }
@@ -319,7 +318,8 @@ namespace TalleNor.UI.Controls
             dif_p = pt;
 
             // The peak scale comes from the height ratio alone and is applied to both axes; with
-            // the defaults, 65 / 30 ≈ 2.17. A SmallHeight of 0 makes it infinite.
+            // the defaults, 65 / 30 ≈ 2.17. Far from the pointer the scale is 1, the small size.
+            // A SmallHeight of 0 makes it infinite.
             double max_multiplier = _lh / _sh; // Children's enlarge factor
 
             // Each child's LayoutTransform must still be the ScaleTransform installed by
@@ -347,8 +347,8 @@ namespace TalleNor.UI.Controls
 
                 // Pixels divided by SensitivityRadius are used directly as degrees, folded to
                 // positive and capped at 90. For example, 30 px with a radius of 1 gives cos 30° ≈
-                // 0.866, so the scale is about 2.17 × 0.866 ≈ 1.88. From 90 px on the scale is
-                // about 0, and a radius of 2 doubles that reach.
+                // 0.866, so the scale is about 1 + 1.17 × 0.866 ≈ 2.01. From 90 px on the scale is
+                // 1, and a radius of 2 doubles that reach.
                 radialPoint /= _sr;
 
                 if (radialPoint < 0) radialPoint *= -1;
@@ -356,8 +356,8 @@ namespace TalleNor.UI.Controls
 
                 double multiplier;
                 // The cosine peaks at the pointer. When SmallHeight is not below LargeHeight, the
-                // sine is used instead, so items are smallest at the pointer and grow with
-                // distance.
+                // sine is used instead, so items keep the small size at the pointer and move toward
+                // the height ratio with distance.
                 if (_sh < _lh) multiplier = (double)Math.Cos(radialPoint * _PiDiv180); // ref:PiDiv180
                 else multiplier = (double)Math.Sin(radialPoint * _PiDiv180); // ref:PiDiv180
 
@@ -366,8 +366,8 @@ namespace TalleNor.UI.Controls
                     multiplier = 0;
                 }
                 
-                ((ScaleTransform)fe.LayoutTransform).ScaleX = max_multiplier * multiplier;
-                ((ScaleTransform)fe.LayoutTransform).ScaleY = max_multiplier * multiplier;
+                ((ScaleTransform)fe.LayoutTransform).ScaleX = 1 + (max_multiplier - 1) * multiplier;
+                ((ScaleTransform)fe.LayoutTransform).ScaleY = 1 + (max_multiplier - 1) * multiplier;
             }
         }
 

@@ -146,6 +146,8 @@ namespace TalleNor.UI.Controls
 		private void Canvas_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
 			_bMD = true;
+			// The capture brings the MouseUp here even when the button is released outside.
+			cnvImage.CaptureMouse();
 			// A single click selects a colour without any drag.
 			Canvas_MouseMove(sender, e);
 		}
@@ -204,14 +206,18 @@ namespace TalleNor.UI.Controls
 				this._bFindColour = false;
 				var rgb = cached[xAdj, yAdj];
 				this.SelectedColour = Color.FromArgb((byte)sAlpha.Value, (byte)rgb.R, (byte)rgb.G, (byte)rgb.B);
-				this._bFindColour = true;
 			}
 			catch { }
+			finally
+			{
+				this._bFindColour = true;
+			}
 		}
 
 		private void Canvas_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
 			_bMD = false;
+			cnvImage.ReleaseMouseCapture();
 		}
 
 		private void s_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -239,9 +245,9 @@ namespace TalleNor.UI.Controls
 				int x_max = cached.GetUpperBound(0);
 				int y_max = cached.GetUpperBound(1);
 
-				for (int x = 0; x < x_max; x++)
+				for (int x = 0; x <= x_max; x++)
 				{
-					for (int y = 0; y < y_max; y++)
+					for (int y = 0; y <= y_max; y++)
 					{
 						// An exact RGB match is tried first. Failing that, a pixel within 4 on
 						// each channel is used. Alpha is never compared, and the first hit found
@@ -261,9 +267,9 @@ namespace TalleNor.UI.Controls
 				}
 
 				// find close matches...
-				for (int x = 0; x < x_max; x++)
+				for (int x = 0; x <= x_max; x++)
 				{
-					for (int y = 0; y < y_max; y++)
+					for (int y = 0; y <= y_max; y++)
 					{
 						if (Math.Abs(cached[x, y].R - sRed.Value) < NEAR_COLOUR_MATCH &&
 							Math.Abs(cached[x, y].G - sGreen.Value) < NEAR_COLOUR_MATCH &&

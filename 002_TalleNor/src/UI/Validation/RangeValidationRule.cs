@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
+using System.Globalization;
 
 
 namespace TalleNor.UI.Validation
@@ -25,9 +26,9 @@ namespace TalleNor.UI.Validation
         {
             // try to parse double
             double parsdouble = 0;
-            // value.ToString() throws if value is null. The text is parsed with the current
-            // culture, not cultureInfo.
-            if (!double.TryParse(value.ToString(), out parsdouble))
+            // value.ToString() throws if value is null. The text is parsed with the binding's
+            // culture.
+            if (!double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, cultureInfo, out parsdouble))
                 return new ValidationResult(false, "Couldn't parse value");
 
             // Failed range test

@@ -53,19 +53,21 @@ namespace TalleNor.UI._3D
             {
                 var mesh = new System.Windows.Media.Media3D.MeshGeometry3D();
 
-                // Corners are copied as vectors so they can serve both as normals and, via vector
-                // plus origin point, as positions.
+                // Corners are copied as vectors so they can serve, via vector plus origin point, as
+                // positions.
                 Vector3D p_topleft = new Vector3D(topleft.X, topleft.Y, topleft.Z);
                 Vector3D p_topright = new Vector3D(topright.X, topright.Y, topright.Z);
                 Vector3D p_bottomleft = new Vector3D(bottomleft.X, bottomleft.Y, bottomleft.Z);
                 Vector3D p_bottomright = new Vector3D(bottomright.X, bottomright.Y, bottomright.Z);
 
-                // Each normal is the corner's own position vector, one per vertex, in the same
-                // order as Positions.
-                mesh.Normals.Add(p_topleft);
-                mesh.Normals.Add(p_topright);
-                mesh.Normals.Add(p_bottomleft);
-                mesh.Normals.Add(p_bottomright);
+                // Every vertex gets the plane's normal, perpendicular to it on the side that the
+                // TL-BL-BR winding faces.
+                Vector3D normal = Vector3D.CrossProduct(p_bottomleft - p_topleft, p_bottomright - p_topleft);
+                normal.Normalize();
+                mesh.Normals.Add(normal);
+                mesh.Normals.Add(normal);
+                mesh.Normals.Add(normal);
+                mesh.Normals.Add(normal);
 
                 mesh.Positions.Add(p_topleft + new Point3D());
                 mesh.Positions.Add(p_topright + new Point3D());
