@@ -341,9 +341,9 @@ namespace CtiServerConnector
                     }
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                data = "Exception";
+                if (CTIServerDebug_Event != null) CTIServerDebug_Event("!!! Unreadable message (" + ex.Message + ") : " + data);
             }
         }
 
