@@ -67,7 +67,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ClientClosedIsRaisedOnceWhenTheServerCloses()
+        public void ClientClosedIsRaisedOnceWhenTheServerClosesOrASendFindsItGone()
         {
             TcpListener server = new TcpListener(IPAddress.Loopback, 0);
             server.Start();
@@ -87,31 +87,17 @@ namespace Tests
 
                 Assert.True(done.WaitOne(10000));
                 Assert.Equal(1, closed);
-            }
-            finally
-            {
-                server.Stop();
-            }
-        }
 
-        [Fact]
-        public void SendingToAServerThatHasGoneStopsTheClient()
-        {
-            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
-            server.Start();
-            try
-            {
-                SimpleTCPClient client = new SimpleTCPClient("localhost", ((IPEndPoint)server.LocalEndpoint).Port, Encoding.ASCII);
-                int closed = 0;
-                client.ClientClosed += (sender, e) => Interlocked.Increment(ref closed);
+                SimpleTCPClient writer = new SimpleTCPClient("localhost", ((IPEndPoint)server.LocalEndpoint).Port, Encoding.ASCII);
+                int writerClosed = 0;
+                writer.ClientClosed += (s, e) => Interlocked.Increment(ref writerClosed);
                 server.AcceptTcpClient().Close();
-
-                for (int i = 0; i < 20 && closed == 0; i++)
+                for (int i = 0; i < 20 && writerClosed == 0; i++)
                 {
-                    client.Send("line");
+                    writer.Send("line");
                     Thread.Sleep(100);
                 }
-                Assert.Equal(1, closed);
+                Assert.Equal(1, writerClosed);
             }
             finally
             {

@@ -366,19 +366,6 @@ namespace TalleNor.UI.Controls
             base.OnVisualChildrenChanged(visualAdded, visualRemoved);
             SetChildren();
         }
-        
-        private void SetSizes()
-        {
-            foreach (UIElement child in Children)
-            {
-                var fe = child as FrameworkElement;
-                if (fe != null)
-                {
-                    fe.Width = SmallWidth;
-                    fe.Height = SmallHeight;
-                }
-            }
-        }
 
         private void SetChildren()
         {
