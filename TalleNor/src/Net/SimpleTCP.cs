@@ -12,7 +12,7 @@ namespace TalleNor.Net {
         private int _port;
         private TcpListener _listener;
         private bool _bRunning;
-        private System.Text.Encoding _enc;
+        private Encoding _enc;
 
         public int Port {
             get { return _port; }
@@ -21,7 +21,7 @@ namespace TalleNor.Net {
 
         public event SimpleTCPClientHandler ClientConnected;
 
-        public SimpleTCPListener(int port, System.Text.Encoding encoding)
+        public SimpleTCPListener(int port, Encoding encoding)
             : this(port) {
             _enc = encoding;
         }
@@ -35,8 +35,7 @@ namespace TalleNor.Net {
         }
 
         public void Start() {
-            IPAddress localAddr = IPAddress.Any;
-            _listener = new TcpListener(localAddr, _port);
+            _listener = new TcpListener(IPAddress.Any, _port);
 
             try {
                 _bRunning = true;
@@ -70,19 +69,19 @@ namespace TalleNor.Net {
                 // A connection that completes after Stop is closed, not handed out, and no further
                 // accept is queued.
                 if (_bRunning) {
-                    SimpleTCPClient clock = null;
+                    SimpleTCPClient client = null;
                     try {
                         // With no encoding given, the client's own default applies.
                         if (_enc == null) {
-                            clock = new SimpleTCPClient(tClient);
+                            client = new SimpleTCPClient(tClient);
                         }
                         else {
-                            clock = new SimpleTCPClient(tClient, _enc);
+                            client = new SimpleTCPClient(tClient, _enc);
                         }
-                        OnClientConnected(clock);
+                        OnClientConnected(client);
                     }
                     catch (Exception) {
-                        if (clock != null) clock.Stop();
+                        if (client != null) client.Stop();
                     }
                     // The next accept is queued only after the handlers return, so a slow handler
                     // delays new connections.

@@ -330,10 +330,10 @@ namespace TalleNor.UI.Animations
         private bool _bAllowNeg = true;
         private static void HandleAllowNegativeChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            ElasticEaseOut easingDoubleAnimation = sender as ElasticEaseOut;
-            if (easingDoubleAnimation != null)
+            ElasticEaseOut elasticEaseOut = sender as ElasticEaseOut;
+            if (elasticEaseOut != null)
             {
-                easingDoubleAnimation._bAllowNeg = (bool)e.NewValue;
+                elasticEaseOut._bAllowNeg = (bool)e.NewValue;
             }
         }
 
@@ -351,10 +351,10 @@ namespace TalleNor.UI.Animations
         private double _bounciness = .3;
         private static void HandleBouncinessChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            ElasticEaseOut easingDoubleAnimation = sender as ElasticEaseOut;
-            if (easingDoubleAnimation != null)
+            ElasticEaseOut elasticEaseOut = sender as ElasticEaseOut;
+            if (elasticEaseOut != null)
             {
-                easingDoubleAnimation._bounciness = (double)e.NewValue;
+                elasticEaseOut._bounciness = (double)e.NewValue;
             }
         }
 
@@ -374,10 +374,10 @@ namespace TalleNor.UI.Animations
 
         private static void HandleStretchinessChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            ElasticEaseOut easingDoubleAnimation = sender as ElasticEaseOut;
-            if (easingDoubleAnimation != null)
+            ElasticEaseOut elasticEaseOut = sender as ElasticEaseOut;
+            if (elasticEaseOut != null)
             {
-                easingDoubleAnimation._stretchiness = (double)e.NewValue;
+                elasticEaseOut._stretchiness = (double)e.NewValue;
             }
         }
 

@@ -225,18 +225,18 @@ namespace TalleNor.UI.Controls
                 return;
 
             var p = e.GetPosition(this);
-            var dif_Mag = (dif_p.X - p.X);
-            var dif_Ort = (dif_p.Y - p.Y);
+            var dif_X = (dif_p.X - p.X);
+            var dif_Y = (dif_p.Y - p.Y);
 
             // Horizontal panels compare X; vertical ones compare Y, the axis the pointer moves along.
             if (Orientation == Orientation.Horizontal)
             {
-                if (dif_Mag > -SPEEDUP_MIN_MOVE && dif_Mag < SPEEDUP_MIN_MOVE)
+                if (dif_X > -SPEEDUP_MIN_MOVE && dif_X < SPEEDUP_MIN_MOVE)
                     return;
             }
             else
             {
-                if (dif_Ort > -SPEEDUP_MIN_MOVE && dif_Ort < SPEEDUP_MIN_MOVE)
+                if (dif_Y > -SPEEDUP_MIN_MOVE && dif_Y < SPEEDUP_MIN_MOVE)
                     return;
             }
             // dif_p moves only when a move is processed, so slow drift adds up until it passes the
@@ -408,8 +408,8 @@ namespace TalleNor.UI.Controls
                     // A centred origin keeps the rotation from shifting the child. Any
                     // RenderTransform the child already had is replaced.
                     child.RenderTransformOrigin = new Point(0.5, 0.5);
-                    var rotateTransfrom = new RotateTransform(ChildAngle);
-                    child.RenderTransform = rotateTransfrom;
+                    var rotateTransform = new RotateTransform(ChildAngle);
+                    child.RenderTransform = rotateTransform;
 
                     var childSB = new Storyboard();
                     // To is captured now, equal to the small size just assigned. Later changes to

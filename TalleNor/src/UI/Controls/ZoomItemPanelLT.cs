@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Security.RightsManagement;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using System.Windows.Threading;
 using TalleNor.UI.Animations;
 
 namespace TalleNor.UI.Controls
@@ -62,8 +59,8 @@ namespace TalleNor.UI.Controls
 
         private static void AnimationEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ZoomItemPanelLT zipc = (ZoomItemPanelLT)d;
-            zipc._animEnabled = (bool)e.NewValue;
+            ZoomItemPanelLT panel = (ZoomItemPanelLT)d;
+            panel._animEnabled = (bool)e.NewValue;
         }
 
         #region ChildAngle
@@ -308,11 +305,11 @@ namespace TalleNor.UI.Controls
             double tmpY = dif_p.Y - pt.Y;
             if (Orientation == Orientation.Horizontal)
             {
-                if (tmpX > -3.0 && tmpX < 3.0) return;
+                if (tmpX > -SPEEDUP_MIN_MOVE && tmpX < SPEEDUP_MIN_MOVE) return;
             }
             else
             {
-                if (tmpY > -3.0 && tmpY < 3.0) return;
+                if (tmpY > -SPEEDUP_MIN_MOVE && tmpY < SPEEDUP_MIN_MOVE) return;
             }
 
             dif_p = pt;
@@ -358,8 +355,8 @@ namespace TalleNor.UI.Controls
                 // The cosine peaks at the pointer. When SmallHeight is not below LargeHeight, the
                 // sine is used instead, so items keep the small size at the pointer and move toward
                 // the height ratio with distance.
-                if (_sh < _lh) multiplier = (double)Math.Cos(radialPoint * _PiDiv180); // ref:PiDiv180
-                else multiplier = (double)Math.Sin(radialPoint * _PiDiv180); // ref:PiDiv180
+                if (_sh < _lh) multiplier = Math.Cos(radialPoint * _PiDiv180);
+                else multiplier = Math.Sin(radialPoint * _PiDiv180);
 
                 if (multiplier < 0)
                 {
@@ -387,9 +384,9 @@ namespace TalleNor.UI.Controls
             if ((_ca > 45.0 && _ca < 135.0) || (_ca > 225.0 && _ca < 315.0)) _bMoreVertical = true;
             else _bMoreVertical = false;
 
-            foreach (UIElement rt in this.Children)
+            foreach (UIElement ue in this.Children)
             {
-                RotateTransform rotateTransform = rt.RenderTransform as RotateTransform;
+                RotateTransform rotateTransform = ue.RenderTransform as RotateTransform;
                 // Children whose RenderTransform is not a RotateTransform are skipped.
                 if (rotateTransform != null) rotateTransform.Angle = newAngle;
             }

@@ -14,7 +14,7 @@ namespace TalleNor.UI.Controls
 	{
 		const int NEAR_COLOUR_MATCH = 5;
 
-		private bool _bMD = false;
+		private bool _bMouseDown = false;
 		private double x_adj;
 		private double y_adj;
 		private Color selectedColour = Colors.White;
@@ -145,7 +145,7 @@ namespace TalleNor.UI.Controls
 
 		private void Canvas_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
-			_bMD = true;
+			_bMouseDown = true;
 			// The capture brings the MouseUp here even when the button is released outside.
 			cnvImage.CaptureMouse();
 			// A single click selects a colour without any drag.
@@ -176,7 +176,7 @@ namespace TalleNor.UI.Controls
 
 		private void Canvas_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
 		{
-			if (!_bMD) return;
+			if (!_bMouseDown) return;
 
 			try
 			{
@@ -197,8 +197,8 @@ namespace TalleNor.UI.Controls
 				int yAdj = (int)(y * y_adj);
 
 				// 5 is half the 10-unit marker, so this centres it on the point.
-				this.ellipsePixel.SetValue(Canvas.LeftProperty, (double)(x - NEAR_COLOUR_MATCH));
-				this.ellipsePixel.SetValue(Canvas.TopProperty, (double)(y - NEAR_COLOUR_MATCH));
+				this.ellipsePixel.SetValue(Canvas.LeftProperty, x - NEAR_COLOUR_MATCH);
+				this.ellipsePixel.SetValue(Canvas.TopProperty, y - NEAR_COLOUR_MATCH);
 				this.cnvImage.InvalidateVisual();
 
 				// Keeps the marker under the cursor instead of letting FindColour move it to the
@@ -216,7 +216,7 @@ namespace TalleNor.UI.Controls
 
 		private void Canvas_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
-			_bMD = false;
+			_bMouseDown = false;
 			cnvImage.ReleaseMouseCapture();
 		}
 
