@@ -94,8 +94,7 @@ namespace TalleNor.Misc.Audio
                     return 0;
                 // Seconds = data bytes / (sample rate × bytes per sample × channels), e.g.
                 // 1,764,000 / (44100 × 2 × 2) = 10.
-                float RetVal = filedata.subchunk2size / (filedata.samplerate * (filedata.bitspersample / 8f)) / filedata.numchannels;
-                return RetVal;
+                return filedata.subchunk2size / (filedata.samplerate * (filedata.bitspersample / 8f)) / filedata.numchannels;
             }
             catch { return -2; }
         }

@@ -46,9 +46,7 @@ namespace TalleNor.Misc.WIN32
             WIN32.WIN32Types.POINT point = new WIN32.WIN32Types.POINT();
             WIN32.user32.GetCursorPos(out point);
 
-            System.IntPtr handle = WIN32.user32.WindowFromPoint(point);
-
-            return handle;
+            return WIN32.user32.WindowFromPoint(point);
         }
 
         /// <summary>

@@ -96,7 +96,7 @@ namespace TalleNor.UI.Animations
             double from = (double.IsNaN(From) ? defaultOriginValue : From);
             double to = (double.IsNaN(To) ? defaultDestinationValue : To);
             Duration duration = Duration.HasTimeSpan ? Duration : animationClock.NaturalDuration;
-            return _equation.GetCurrentValue((double)animationClock.CurrentTime.Value.TotalSeconds, from, to - from, duration.TimeSpan.TotalSeconds);
+            return _equation.GetCurrentValue(animationClock.CurrentTime.Value.TotalSeconds, from, to - from, duration.TimeSpan.TotalSeconds);
         }
 
         /// <summary>

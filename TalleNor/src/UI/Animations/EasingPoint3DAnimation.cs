@@ -124,9 +124,7 @@ namespace TalleNor.UI.Animations
                     duration.TimeSpan.TotalSeconds);
 
 
-            Point3D v = new Point3D(vx, vy, vz);
-
-            return v;
+            return new Point3D(vx, vy, vz);
         }
 
         /// <summary>

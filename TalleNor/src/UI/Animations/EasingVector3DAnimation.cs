@@ -124,9 +124,7 @@ namespace TalleNor.UI.Animations
                     duration.TimeSpan.TotalSeconds);
 
 
-            Vector3D v = new Vector3D(vx, vy, vz);
-
-            return v;
+            return new Vector3D(vx, vy, vz);
         }
 
         /// <summary>

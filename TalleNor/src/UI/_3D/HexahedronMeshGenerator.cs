@@ -187,8 +187,7 @@ namespace TalleNor.UI._3D
         {
             get
             {
-                var mesh = FrontGeometry.Merge(TopGeometry).Merge(LeftGeometry).Merge(RightGeometry).Merge(BottomGeometry).Merge(BackGeometry);
-                return mesh;
+                return FrontGeometry.Merge(TopGeometry).Merge(LeftGeometry).Merge(RightGeometry).Merge(BottomGeometry).Merge(BackGeometry);
             }
         }
     }
